@@ -264,14 +264,14 @@ namespace CopyCompany
             try
             {
                 _handle.Close();
-                Marshal.FinalReleaseComObject(_handle);
+                if (Marshal.IsComObject(_handle)) Marshal.FinalReleaseComObject(_handle);
                 _handle = null;
                 _xHandle.Close();
-                Marshal.FinalReleaseComObject(_xHandle);
+                if (Marshal.IsComObject(_xHandle)) Marshal.FinalReleaseComObject(_xHandle);
                 _xHandle = null;
-                Marshal.FinalReleaseComObject(_header);
+                if (Marshal.IsComObject(_header)) Marshal.FinalReleaseComObject(_header);
                 _header = null;
-                Marshal.FinalReleaseComObject(_xHeader);
+                if (Marshal.IsComObject(_xHeader)) Marshal.FinalReleaseComObject(_xHeader);
                 _xHeader = null;
             }
             catch (Exception)

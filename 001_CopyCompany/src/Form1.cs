@@ -205,7 +205,7 @@ namespace CopyCompany
             {
                 OrgData org = this._orgList[strOrgId];
 
-                if (org.OrgType == AccpacOrgType.OT_COMPANY)
+                if (org.OrgType == AccpacOrgType.Company)
                 {
                     string strOrg = org.Description;
 
@@ -352,8 +352,8 @@ namespace CopyCompany
             }
 
             // Releases both COM collections once the levels are copied into the dictionaries.
-            Marshal.FinalReleaseComObject(apps);
-            Marshal.FinalReleaseComObject(activeApps);
+            if (Marshal.IsComObject(apps)) Marshal.FinalReleaseComObject(apps);
+            if (Marshal.IsComObject(activeApps)) Marshal.FinalReleaseComObject(activeApps);
 
             foreach (var app in this._applicationsToCopy)
             {
@@ -1322,9 +1322,9 @@ namespace CopyCompany
             {
                 System.Diagnostics.Process.Start(Properties.Settings.Default.URLLansaTra);
             }
-            catch (System.ComponentModel.Win32Exception)
+            catch (System.ComponentModel.Win32Exception ex)
             {
-                ViewHelper.DisplayError(string.Format(Properties.Resources.MSG_CANNOT_LAUNCH_WEB_PAGE, this.lansaTraSoftwareIncHomePageToolStripMenuItem.Text));
+                ViewHelper.DisplayError(string.Format(Properties.Resources.MSG_CANNOT_LAUNCH_WEB_PAGE, Properties.Settings.Default.URLLansaTra, ex.Message));
             }
             catch (Exception exception)
             {

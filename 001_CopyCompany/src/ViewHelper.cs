@@ -346,7 +346,7 @@ namespace CopyCompany
             // don't really need the option, more for debugging
             if (!OptionCopy(appl, view.Option)) return true;
 
-            if (!string.IsNullOrEmpty(view.License) && copySession.DBLinkTo.Session.LicenseStatus(view.License, "") != AccpLicenseErr.ACCP_LIC_ACTIVE) return true;
+            if (!string.IsNullOrEmpty(view.License) && copySession.DBLinkTo.Session.LicenseStatus(view.License, "") != tagLicenseStatus.LICENSE_OK) return true;
 
             if (!string.IsNullOrEmpty(view.AppActive))
             {
@@ -497,7 +497,7 @@ namespace CopyCompany
             // don't really need the option, more for debugging
             if (!OptionCopy(appl, detail.Option)) return true;
 
-            if (!string.IsNullOrEmpty(detail.License) && detail.Handle.Session.LicenseStatus(detail.License, "") != AccpLicenseErr.ACCP_LIC_ACTIVE) return true;
+            if (!string.IsNullOrEmpty(detail.License) && detail.Handle.Session.LicenseStatus(detail.License, "") != tagLicenseStatus.LICENSE_OK) return true;
 
             if (!string.IsNullOrEmpty(detail.AppActive))
             {
@@ -597,7 +597,7 @@ namespace CopyCompany
             // don't really need the option, more for debugging
             if (!OptionCopy(appl, detail.Option)) return true;
 
-            if (!string.IsNullOrEmpty(detail.License) && detail.Handle.Session.LicenseStatus(detail.License, "") != AccpLicenseErr.ACCP_LIC_ACTIVE) return true;
+            if (!string.IsNullOrEmpty(detail.License) && detail.Handle.Session.LicenseStatus(detail.License, "") != tagLicenseStatus.LICENSE_OK) return true;
 
             if (!string.IsNullOrEmpty(detail.AppActive))
             {
@@ -891,7 +891,7 @@ namespace CopyCompany
             // don't really need the option, more for debugging
             if (!OptionCopy(appl, view.Option)) return true;
 
-            if (!string.IsNullOrEmpty(view.License) && copySession.DBLinkTo.Session.LicenseStatus(view.License, "") != AccpLicenseErr.ACCP_LIC_ACTIVE) return true;
+            if (!string.IsNullOrEmpty(view.License) && copySession.DBLinkTo.Session.LicenseStatus(view.License, "") != tagLicenseStatus.LICENSE_OK) return true;
 
             if (!string.IsNullOrEmpty(view.AppActive))
             {
@@ -988,7 +988,7 @@ namespace CopyCompany
             // don't really need the option, more for debugging
             if (!OptionCopy(appl, view.Option)) return true;
 
-            if (!string.IsNullOrEmpty(view.License) && copySession.DBLinkTo.Session.LicenseStatus(view.License, "") != AccpLicenseErr.ACCP_LIC_ACTIVE) return true;
+            if (!string.IsNullOrEmpty(view.License) && copySession.DBLinkTo.Session.LicenseStatus(view.License, "") != tagLicenseStatus.LICENSE_OK) return true;
 
             if (!string.IsNullOrEmpty(view.AppActive))
             {
@@ -1073,9 +1073,9 @@ namespace CopyCompany
                             // EarningExists treats an empty or null reference as present, so a
                             // record with no LINKEARN and no REPAYID passes both checks and is
                             // copied on the first pass.
-                            if (!EarningExists(view, view.xHandle.Fields["LINKEARN"].Value))
+                            if (EarningExists(view, view.xHandle.Fields["LINKEARN"].Value))
                             {
-                                if (!EarningExists(view, view.xHandle.Fields["REPAYID"].Value))
+                                if (EarningExists(view, view.xHandle.Fields["REPAYID"].Value))
                                 {
                                     // Identify if there are FTP in and ACH payments that will hit it
                                     bool Continue = true;
@@ -1326,7 +1326,7 @@ namespace CopyCompany
                     if (!OptionCopy(appl, view.Option)) return true;
 
                     // for AP/AR - could also check if the view is set to read only
-                    if (!string.IsNullOrEmpty(view.License) && copySession.DBLinkTo.Session.LicenseStatus(view.License, "") != AccpLicenseErr.ACCP_LIC_ACTIVE) return true;
+                    if (!string.IsNullOrEmpty(view.License) && copySession.DBLinkTo.Session.LicenseStatus(view.License, "") != tagLicenseStatus.LICENSE_OK) return true;
 
                     if (!string.IsNullOrEmpty(view.AppActive))
                     {
@@ -1410,7 +1410,7 @@ namespace CopyCompany
             // don't really need the option, more for debugging
             if (!OptionCopy(appl, detail.Option)) return true;
 
-            if (!string.IsNullOrEmpty(detail.License) && detail.Handle.Session.LicenseStatus(detail.License, "") != AccpLicenseErr.ACCP_LIC_ACTIVE) return true;
+            if (!string.IsNullOrEmpty(detail.License) && detail.Handle.Session.LicenseStatus(detail.License, "") != tagLicenseStatus.LICENSE_OK) return true;
 
             if (!string.IsNullOrEmpty(detail.AppActive))
             {
@@ -1638,7 +1638,7 @@ namespace CopyCompany
             }
             finally
             {
-               Marshal.FinalReleaseComObject(keyView);
+               if (Marshal.IsComObject(keyView)) Marshal.FinalReleaseComObject(keyView);
             }
         }
 
@@ -1665,7 +1665,7 @@ namespace CopyCompany
             {
                 if (viewField != null)
                 {
-                    Marshal.FinalReleaseComObject(viewField);
+                    if (Marshal.IsComObject(viewField)) Marshal.FinalReleaseComObject(viewField);
                 }
             }
         }
@@ -1695,7 +1695,7 @@ namespace CopyCompany
                 if (viewGLAccount != null)
                 {
                     viewGLAccount.Close();
-                    Marshal.FinalReleaseComObject(viewGLAccount);
+                    if (Marshal.IsComObject(viewGLAccount)) Marshal.FinalReleaseComObject(viewGLAccount);
                 }
             }
         }
@@ -1720,7 +1720,7 @@ namespace CopyCompany
                 if (viewGLStructure != null)
                 {
                     viewGLStructure.Close();
-                    Marshal.FinalReleaseComObject(viewGLStructure);
+                    if (Marshal.IsComObject(viewGLStructure)) Marshal.FinalReleaseComObject(viewGLStructure);
                 }
             }
         }
@@ -1756,7 +1756,7 @@ namespace CopyCompany
                     // later in the list are not copied either.
                     if (!OptionCopy(appl, field.Option)) return true;
 
-                    if (string.IsNullOrEmpty(field.License) || copySession.DBLinkTo.Session.LicenseStatus(field.License, "") == AccpLicenseErr.ACCP_LIC_ACTIVE)
+                    if (string.IsNullOrEmpty(field.License) || copySession.DBLinkTo.Session.LicenseStatus(field.License, "") == tagLicenseStatus.LICENSE_OK)
                     {
                         bool action = true;
 
@@ -1822,7 +1822,7 @@ namespace CopyCompany
             {
                 if (viewField != null)
                 {
-                    Marshal.FinalReleaseComObject(viewField);
+                    if (Marshal.IsComObject(viewField)) Marshal.FinalReleaseComObject(viewField);
                 }
             }
         }
@@ -1851,7 +1851,7 @@ namespace CopyCompany
             {
                 if (viewKey != null)
                 {
-                    Marshal.FinalReleaseComObject(viewKey);
+                    if (Marshal.IsComObject(viewKey)) Marshal.FinalReleaseComObject(viewKey);
                 }
             }
         }
@@ -1899,7 +1899,7 @@ namespace CopyCompany
                 }
             }
 
-            Marshal.FinalReleaseComObject(viewCompositeNames);
+            if (Marshal.IsComObject(viewCompositeNames)) Marshal.FinalReleaseComObject(viewCompositeNames);
 
             return oComposites;
         }
@@ -1942,7 +1942,7 @@ namespace CopyCompany
                 }
             }
 
-            Marshal.FinalReleaseComObject(viewCompositeNames);
+            if (Marshal.IsComObject(viewCompositeNames)) Marshal.FinalReleaseComObject(viewCompositeNames);
 
             return oComposites;
         }
@@ -2015,10 +2015,10 @@ namespace CopyCompany
                 if (app.PgmID.Equals(activeAppl, StringComparison.CurrentCultureIgnoreCase)
                     && app.Selector.Equals(activeAppl, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    Marshal.FinalReleaseComObject(app);
+                    if (Marshal.IsComObject(app)) Marshal.FinalReleaseComObject(app);
                     return true;
                 }
-                Marshal.FinalReleaseComObject(app);
+                if (Marshal.IsComObject(app)) Marshal.FinalReleaseComObject(app);
             }
             return false;
         }
@@ -2078,7 +2078,7 @@ namespace CopyCompany
                     
                 }
             }
-            if (field != null) Marshal.FinalReleaseComObject(field);
+            if (field != null && Marshal.IsComObject(field)) Marshal.FinalReleaseComObject(field);
         }
 
         private static string EscapeQuotes(string s)
@@ -2158,11 +2158,11 @@ namespace CopyCompany
             {
                 if (viewSource != null)
                 {
-                    Marshal.FinalReleaseComObject(viewSource);
+                    if (Marshal.IsComObject(viewSource)) Marshal.FinalReleaseComObject(viewSource);
                 }
                 if (viewCopyField != null)
                 {
-                    Marshal.FinalReleaseComObject(viewCopyField);
+                    if (Marshal.IsComObject(viewCopyField)) Marshal.FinalReleaseComObject(viewCopyField);
                 }
             }
         }
@@ -2200,7 +2200,7 @@ namespace CopyCompany
             }
             finally
             {
-                Marshal.FinalReleaseComObject(keyView);
+                if (Marshal.IsComObject(keyView)) Marshal.FinalReleaseComObject(keyView);
             }
         }
     }

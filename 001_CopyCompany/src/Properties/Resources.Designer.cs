@@ -543,5 +543,41 @@ namespace CopyCompany.Properties {
                 return ResourceManager.GetString("TITLE_TARGET", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A newer version of {0} is available: version {1}, released {2:MMMM} {2:dd}, {2:yyyy}. This version was built {3:MMMM} {3:dd}, {3:yyyy}..
+        /// </summary>
+        internal static string MSG_UPDATE_AVAILABLE {
+            get {
+                return ResourceManager.GetString("MSG_UPDATE_AVAILABLE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot read the latest release from {0}: {1}.
+        /// </summary>
+        internal static string MSG_UPDATE_CHECK_FAILED {
+            get {
+                return ResourceManager.GetString("MSG_UPDATE_CHECK_FAILED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This version of {0}, built {3:MMMM} {3:dd}, {3:yyyy}, is current. The latest release is version {1} of {2:MMMM} {2:dd}, {2:yyyy}..
+        /// </summary>
+        internal static string MSG_UPDATE_CURRENT {
+            get {
+                return ResourceManager.GetString("MSG_UPDATE_CURRENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} does not name a version and a release date..
+        /// </summary>
+        internal static string MSG_UPDATE_NOTICE_INVALID {
+            get {
+                return ResourceManager.GetString("MSG_UPDATE_NOTICE_INVALID", resourceCulture);
+            }
+        }
     }
 }
