@@ -60,12 +60,12 @@ namespace CopyCompany.Tests
         }
 
         /// <summary>
-        /// A field of the record whose leading (key) values are key, e.g. "C001|K002"; null when
-        /// there is no such record.
+        /// A field of the record whose leading (key) values are key, e.g. "C001|K002" (the first
+        /// record for ""); null when there is no such record.
         /// </summary>
         internal static string Value(string view, string key, string field)
         {
-            string[] keys = key.Split('|');
+            string[] keys = key.Length == 0 ? new string[0] : key.Split('|');
             var row = Rows(view).FirstOrDefault(r => r.Values.Take(keys.Length).SequenceEqual(keys));
             return row == null ? null : row[field];
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -11,8 +12,16 @@ namespace CopyCompany.Tests
     /// Jobs 4 to 8 through the wizard's own steps, as its buttons run them, on the stand-in host:
     /// the company list, Next, the application tree, Finish and Cancel.
     /// </summary>
-    public class CopyJobTests
+    public class CopyJobTests : IDisposable
     {
+        /// <summary>
+        /// Leaves the target company as shipped for the tests that follow.
+        /// </summary>
+        public void Dispose()
+        {
+            Target.Reset();
+        }
+
         private static string[] Names(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().Select(n => n.Name).ToArray();

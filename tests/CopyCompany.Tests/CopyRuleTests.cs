@@ -31,6 +31,7 @@ namespace CopyCompany.Tests
         public void Dispose()
         {
             _session.Logout();
+            Target.Reset();
         }
 
         /// <summary>
