@@ -11,7 +11,7 @@ status=0 passed=0 failed=0
 for dll in tests/*/bin/Debug/net48/*Tests.dll; do
     # The runner runs from the tests' folder: under Mono, Application.StartupPath (where the
     # program finds Applications.xml and Descriptors) is the folder of the process's exe.
-    cp -n "$(dirname "$runner")"/* "$(dirname "$dll")/"
+    cp "$(dirname "$runner")"/xunit.console.exe* "$(dirname "$runner")"/xunit.runner.*.dll "$(dirname "$dll")/"
     xvfb-run -a mono "$(dirname "$dll")/xunit.console.exe" "$dll" -noappdomain -parallel none | tee out/xunit.log || status=1
     set -- $(sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' out/xunit.log | tail -n 1)
     [ $# -eq 4 ] || { status=1; continue; }

@@ -232,7 +232,7 @@ namespace CopyCompany
         {
             var defined = new Dictionary<string, CopyField>();
             var source = GetFields(_xHandle);
-            var target = GetFields(_xHandle);
+            var target = GetFields(_handle);
 
             // Names that are already configured are skipped, so their settings stay as given.
             // Duplicate entries count once.
