@@ -1752,9 +1752,7 @@ namespace CopyCompany
                         // oh yes there are some non-updatable fields that can be copied
                         continue;
 
-                    // An unchecked field option ends the whole field loop with success, so fields
-                    // later in the list are not copied either.
-                    if (!OptionCopy(appl, field.Option)) return true;
+                    if (!OptionCopy(appl, field.Option)) continue;
 
                     if (string.IsNullOrEmpty(field.License) || copySession.DBLinkTo.Session.LicenseStatus(field.License, "") == tagLicenseStatus.LICENSE_OK)
                     {

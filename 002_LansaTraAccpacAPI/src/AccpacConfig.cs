@@ -42,10 +42,9 @@ namespace LansaTra.AccpacAPI
             this.GetVersion();
             this.GetProductUpdate();
             // Password complexity holds from version 6.9 with product update "2" or later, or any
-            // major version above 6. The update is compared as an ordinal string, so "10" sorts
-            // below "2".
+            // major version above 6.
             this.SupportsIncreasedPasswordComplexity =
-                ((this.VersionMajor == 6 && this.VersionMinor == 9 && String.Compare(this.ProductUpdate, "2", StringComparison.Ordinal) >= 0) || this.VersionMajor > 6);
+                ((this.VersionMajor == 6 && this.VersionMinor == 9 && int.TryParse(this.ProductUpdate, out int productUpdate) && productUpdate >= 2) || this.VersionMajor > 6);
             this.CanAccessSharedDataDirectory = this.UserCanAccessSharedDataDirectory();
             this.GetSiteConfig();
 

@@ -65,6 +65,7 @@ namespace CopyCompany.Tests
             // Contacts and credit limits not chosen; the contact list chosen, but not licensed.
             Assert.True(ViewHelper.Copy(Load("AR", "CRM"), _session));
 
+            // NAMECUST is listed after CREDITLMT, whose option is not chosen, and is still copied.
             Assert.Equal("Acme Corporation", Target.Value("AR0024", "C001", "NAMECUST"));
             Assert.Equal("0", Target.Value("AR0024", "C001", "CREDITLMT"));
             Assert.Null(Target.Value("AR0400", "C001|K001", "CONTROLE"));

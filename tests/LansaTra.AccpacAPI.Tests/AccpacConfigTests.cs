@@ -37,13 +37,13 @@ namespace LansaTra.AccpacAPI.Tests
         public void ReadsVersionEditionProductUpdateAndPasswordComplexity()
         {
             AccpacConfig config = AccpacConfig.GetInstance();
-            // accpac.exe carries file version 6.9.0.102, A4W.INI ProductUpdate=3, Edition is 3.
+            // accpac.exe carries file version 6.9.0.102, A4W.INI ProductUpdate=10 (a number, above "2"), Edition is 3.
             Assert.Equal(6, config.VersionMajor);
             Assert.Equal(9, config.VersionMinor);
             Assert.Equal(0, config.VersionRevision);
             Assert.Equal(102, config.VersionBuild);
             Assert.Equal(3, config.ProductEdition);
-            Assert.Equal("3", config.ProductUpdate);
+            Assert.Equal("10", config.ProductUpdate);
             Assert.True(config.SupportsIncreasedPasswordComplexity);
         }
 
@@ -63,8 +63,8 @@ namespace LansaTra.AccpacAPI.Tests
         public void BuildsTheVersionStringFromTheDesktopStrings()
         {
             AccpacConfig config = AccpacConfig.GetInstance();
-            Assert.Equal("(6.9A) (Advanced) (Build 102) (Product Update 3)", config.GetVersionString("ENG"));
-            Assert.Equal("(6.9A) (Avancée) (Version 102) (Mise à jour du produit 3)", config.GetVersionString("FRA"));
+            Assert.Equal("(6.9A) (Advanced) (Build 102) (Product Update 10)", config.GetVersionString("ENG"));
+            Assert.Equal("(6.9A) (Avancée) (Version 102) (Mise à jour du produit 10)", config.GetVersionString("FRA"));
         }
 
         [Fact]
