@@ -73,7 +73,7 @@ namespace CopyCompany.Tests
 
     /// <summary>
     /// The wizard (Form1) shown without its start checks, signed on and with its company lists
-    /// loaded, and the dialogs it shows answered.
+    /// loaded, and the dialogs it shows answered; the private members of it and of other forms.
     /// </summary>
     internal static class Wizard
     {
@@ -100,24 +100,24 @@ namespace CopyCompany.Tests
             return form;
         }
 
-        internal static object Call(Form1 form, string method, params object[] args)
+        internal static object Call(object target, string method, params object[] args)
         {
-            return typeof(Form1).GetMethod(method, Private).Invoke(form, args);
+            return target.GetType().GetMethod(method, Private).Invoke(target, args);
         }
 
-        internal static void Click(Form1 form, string handler)
+        internal static void Click(Form form, string handler)
         {
             Call(form, handler, form, EventArgs.Empty);
         }
 
-        internal static T Get<T>(Form1 form, string field)
+        internal static T Get<T>(object target, string field)
         {
-            return (T)typeof(Form1).GetField(field, Private).GetValue(form);
+            return (T)target.GetType().GetField(field, Private).GetValue(target);
         }
 
-        internal static void Set(Form1 form, string field, object value)
+        internal static void Set(object target, string field, object value)
         {
-            typeof(Form1).GetField(field, Private).SetValue(form, value);
+            target.GetType().GetField(field, Private).SetValue(target, value);
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
-using System;
-using System.Reflection;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using Xunit;
+using static CopyCompany.Tests.Wizard;
 
 namespace CopyCompany.Tests
 {
@@ -10,51 +10,14 @@ namespace CopyCompany.Tests
     /// </summary>
     public class SignonTests
     {
-        private static T Member<T>(Form form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
-        private static void Click(Form form, string handler)
-        {
-            form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
-        }
-
-        /// <summary>
-        /// Closes every message box shown while the action runs and returns how many were shown.
-        /// </summary>
-        private static int CloseMessageBoxes(Form owner, Action action)
-        {
-            int shown = 0;
-            using (Timer timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += delegate
-                {
-                    foreach (Form form in Application.OpenForms)
-                    {
-                        if (form != owner && form.Modal)
-                        {
-                            shown++;
-                            form.Close();
-                            break;
-                        }
-                    }
-                };
-                timer.Start();
-                action();
-                timer.Stop();
-            }
-            return shown;
-        }
-
         [Fact]
         public void OkFillsTheDataAndSignsOn()
         {
             Signon.SignonData data = new Signon.SignonData();
             using (Signon signon = new Signon(data))
             {
-                Member<TextBox>(signon, "txtUserId").Text = "ADMIN";
-                Member<TextBox>(signon, "txtPassword").Text = "secret";
+                Get<TextBox>(signon, "txtUserId").Text = "ADMIN";
+                Get<TextBox>(signon, "txtPassword").Text = "secret";
 
                 Click(signon, "btnOK_Click");
 
@@ -71,12 +34,12 @@ namespace CopyCompany.Tests
             Signon.SignonData data = new Signon.SignonData();
             using (Signon signon = new Signon(data))
             {
-                Member<TextBox>(signon, "txtUserId").Text = "  ";
-                Member<TextBox>(signon, "txtPassword").Text = "secret";
+                Get<TextBox>(signon, "txtUserId").Text = "  ";
+                Get<TextBox>(signon, "txtPassword").Text = "secret";
 
-                int shown = CloseMessageBoxes(signon, () => Click(signon, "btnOK_Click"));
+                List<string> shown = Answer(DialogResult.OK, () => Click(signon, "btnOK_Click"));
 
-                Assert.Equal(1, shown);
+                Assert.Single(shown);
                 Assert.False(data.SignedOn);
                 Assert.Null(data.UserId);
                 Assert.NotEqual(DialogResult.OK, signon.DialogResult);
@@ -89,7 +52,7 @@ namespace CopyCompany.Tests
             Signon.SignonData data = new Signon.SignonData();
             using (Signon signon = new Signon(data))
             {
-                Member<TextBox>(signon, "txtUserId").Text = "ADMIN";
+                Get<TextBox>(signon, "txtUserId").Text = "ADMIN";
 
                 Click(signon, "btnCancel_Click");
 

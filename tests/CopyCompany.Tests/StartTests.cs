@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using CopyCompany.Properties;
 using Xunit;
+using static CopyCompany.Tests.Wizard;
 
 namespace CopyCompany.Tests
 {
@@ -14,8 +14,6 @@ namespace CopyCompany.Tests
     /// </summary>
     public class StartTests
     {
-        private const BindingFlags Instance = BindingFlags.NonPublic | BindingFlags.Instance;
-
         /// <summary>
         /// An activation code that is well formed (product, serial, expiry, unlocking code) but not valid.
         /// </summary>
@@ -26,16 +24,6 @@ namespace CopyCompany.Tests
                 Licensee = "Sample Client Pty Ltd",
                 LicenseKey = "100002-123456-" + expiry.ToString("yyyyMMdd") + "-" + new string('7', 32)
             };
-        }
-
-        private static object Call(object target, string method, params object[] args)
-        {
-            return target.GetType().GetMethod(method, Instance).Invoke(target, args);
-        }
-
-        private static T Field<T>(object target, string name)
-        {
-            return (T)target.GetType().GetField(name, Instance).GetValue(target);
         }
 
         [Fact]
@@ -75,7 +63,7 @@ namespace CopyCompany.Tests
                 using (Form1 form = new Form1())
                 {
                     License.LicenseData data = Data(DateTime.Today.AddDays(100));
-                    typeof(Form1).GetField("_licenseData", Instance).SetValue(form, data);
+                    Set(form, "_licenseData", data);
                     Assert.True((bool)Call(form, "SaveLicense"));
                     Assert.Contains("<LicenseKey>" + data.LicenseKey + "</LicenseKey>", File.ReadAllText(path));
 
@@ -112,7 +100,7 @@ namespace CopyCompany.Tests
                 using (CheckForUpdates dialog = new CheckForUpdates(build))
                 {
                     dialog.CheckAddress(address);
-                    return Field<Label>(dialog, "lblMessage").Text;
+                    return Get<Label>(dialog, "lblMessage").Text;
                 }
             };
             string format = Resources.ResourceManager.GetString("MSG_UPDATE_CHECK_FAILED");
