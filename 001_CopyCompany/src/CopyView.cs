@@ -269,9 +269,8 @@ namespace CopyCompany
                 _xHandle.Close();
                 if (Marshal.IsComObject(_xHandle)) Marshal.FinalReleaseComObject(_xHandle);
                 _xHandle = null;
-                if (Marshal.IsComObject(_header)) Marshal.FinalReleaseComObject(_header);
+                // The header handles are the parent view's own, released by its Close.
                 _header = null;
-                if (Marshal.IsComObject(_xHeader)) Marshal.FinalReleaseComObject(_xHeader);
                 _xHeader = null;
             }
             catch (Exception)

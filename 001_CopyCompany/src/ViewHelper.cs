@@ -504,6 +504,7 @@ namespace CopyCompany
                 if (!IsAppActive(copySession, detail.AppActive)) return true;
             }
 
+            bool copying = false;
             try
             {
                 Dictionary<string, bool> dRepayed = new Dictionary<string, bool>();
@@ -535,6 +536,7 @@ namespace CopyCompany
 
                                     if (copySession.Canceled()) return true;
 
+                                    copying = true;
                                     detail.Handle.RecordClear();
 
                                     detail.Handle.RecordGenerate(false);
@@ -549,6 +551,7 @@ namespace CopyCompany
                                     }
 
                                     detail.Handle.Insert();
+                                    copying = false;
 
                                     // Keys already added are skipped on later passes; without this
                                     // the same repayment would be inserted again on every pass.
@@ -570,7 +573,7 @@ namespace CopyCompany
             finally
             {
                 // cancel transaction if transactioned, and an error
-                if (detail.Transactioned)
+                if (detail.Transactioned && copying)
                 {
                     try
                     {
@@ -702,6 +705,9 @@ namespace CopyCompany
                     if (detail.Transactioned)
                     {
                         copySession.DBLinkTo.TransactionCommit(out iErrorCode);
+                        // A level still open after the commit is the header's transaction, which
+                        // is not this line's to roll back.
+                        iErrorCode = 0;
                     }
                 }
 
@@ -1469,12 +1475,16 @@ namespace CopyCompany
                     fs = fields;
                     if (xView != null)
                     {
-                        // Lines whose contact is missing from MT0100 are skipped. When the contact
-                        // has no email, fields marked Dynamic are left out. If the skip happens
-                        // after a transaction begins, that transaction is not committed for this
-                        // line.
+                        // Lines whose contact is missing from MT0100 are skipped, and the
+                        // transaction begun for the line is ended. When the contact has no email,
+                        // fields marked Dynamic are left out.
                         xView.Fields["IDCONTACT"].PutWithoutVerification(detail.Handle.Fields["IDCONTACT"].Value);
-                        if (!xView.Read()) continue;
+                        if (!xView.Read())
+                        {
+                            if (detail.Transactioned) copySession.DBLinkTo.TransactionCommit(out iErrorCode);
+                            iErrorCode = 0;
+                            continue;
+                        }
 
                         if (string.IsNullOrEmpty(xView.Fields["EMAIL"].Value.ToString()))
                         {
@@ -1528,6 +1538,9 @@ namespace CopyCompany
                     if (detail.Transactioned)
                     {
                         copySession.DBLinkTo.TransactionCommit(out iErrorCode);
+                        // A level still open after the commit is the header's transaction, which
+                        // is not this line's to roll back.
+                        iErrorCode = 0;
                     }
                 }
 
@@ -1551,6 +1564,11 @@ namespace CopyCompany
                     {
                         ShowErrors(copySession.DBLinkTo.Session, ex.Message);
                     }
+                }
+                if (xView != null)
+                {
+                    xView.Close();
+                    if (Marshal.IsComObject(xView)) Marshal.FinalReleaseComObject(xView);
                 }
             }
         }
@@ -1740,8 +1758,8 @@ namespace CopyCompany
                     if (!FieldExists(view.Handle,field.Name)) continue;
                     if (!FieldExists(view.xHandle, field.Name)) continue;
 
-                    // viewField is reassigned on every pass, so only the last field fetched is
-                    // released in finally.
+                    // The field of the pass before is released here, the last one in finally.
+                    if (viewField != null && Marshal.IsComObject(viewField)) Marshal.FinalReleaseComObject(viewField);
                     viewField = view.Handle.Fields[field.Name];
                     if ((viewField.Attributes & tagFieldAttributeEnum.FLD_ENABLED) == 0) continue;
 

@@ -159,6 +159,29 @@ namespace CopyCompany.Tests
         }
 
         [Fact]
+        public void TransactionedDetailsKeepWhatTheyWrite()
+        {
+            // Each customer and each of its contact lines in a transaction. Contact K000 of
+            // customer C001 is not in the contact list: its line is left out.
+            CopyApplication ar = Load("AR", "CONTACTS");
+            ar.GetView("ARCUS").Transactioned = true;
+            ar.GetView("ARCUS").GetView("ARCUSMT").Transactioned = true;
+            Assert.Empty(Wizard.Answer(DialogResult.OK, () => Assert.True(ViewHelper.Copy(ar, _session))));
+            Assert.Null(Target.Value("AR0400", "C001|K000", "CONTROLE"));
+            Assert.Equal("Purchasing", Target.Value("AR0400", "C001|K002", "CONTROLE"));
+            Assert.Equal("Owner", Target.Value("AR0400", "C002|K001", "CONTROLE"));
+
+            // Each employee in a transaction and each of its lines in one of its own inside it,
+            // the repayment line last.
+            CopyApplication up = Load("UP", "EMPLOYEES");
+            up.GetView("UPEMPL").GetView("UPEMPD").Transactioned = true;
+            Assert.True(ViewHelper.CopyRecords(up, _session, Command(up, "UPEARNDED")));
+            Assert.Empty(Wizard.Answer(DialogResult.OK, () => Assert.True(ViewHelper.CopyRecords(up, _session, Command(up, "UPEMPL")))));
+            Assert.Equal(2, Target.Rows("UP0014").Count);
+            Assert.Equal("ADV", Target.Value("UP0008", "1001|LOANRP", "REPAYID"));
+        }
+
+        [Fact]
         public void AFailedEmployeeIsRolledBackWithItsTransaction()
         {
             CopyApplication up = Load("UP", "EMPLOYEES");
@@ -171,12 +194,17 @@ namespace CopyCompany.Tests
             earnings.Delete();
             earnings.Close();
 
-            List<string> shown = Wizard.Answer(DialogResult.OK, () => Assert.False(ViewHelper.CopyRecords(up, _session, Command(up, "UPEMPL"))));
+            // The same with each line in a transaction of its own inside the employee's.
+            foreach (bool linesTransactioned in new[] { false, true })
+            {
+                up.GetView("UPEMPL").GetView("UPEMPD").Transactioned = linesTransactioned;
+                List<string> shown = Wizard.Answer(DialogResult.OK, () => Assert.False(ViewHelper.CopyRecords(up, _session, Command(up, "UPEMPL"))));
 
-            Assert.Equal(new[] { "Error" }, shown);
-            // The employee and its lines written before the repayment line are gone again.
-            Assert.Empty(Target.Rows("UP0014"));
-            Assert.Empty(Target.Rows("UP0008"));
+                Assert.Equal(new[] { "Error" }, shown);
+                // The employee and its lines written before the repayment line are gone again.
+                Assert.Empty(Target.Rows("UP0014"));
+                Assert.Empty(Target.Rows("UP0008"));
+            }
         }
     }
 }
