@@ -150,7 +150,7 @@ namespace LansaTra.AccpacAPI
             try
             {
                 RegistryKey rkAccpac = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\ACCPAC International, Inc.\ACCPAC\Configuration");
-                object objEdition = rkAccpac.GetValue("Edition");
+                object objEdition = rkAccpac.GetValue("Edition", 1);
                 this.ProductEdition = Convert.ToInt32(objEdition);
             }
             catch

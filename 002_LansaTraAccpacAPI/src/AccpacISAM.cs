@@ -91,9 +91,10 @@ namespace LansaTra.AccpacAPI
             }
             startingKey = startingKey + new string(' ', _keyLength - startingKey.Length);
             int err;
-            // Encoding.Default uses the system ANSI code page, matching the Ansi imports. The key
-            // is browsed on key 0.
-            fixed (byte* p = Encoding.Default.GetBytes(startingKey))
+            // Encoding.Default uses the system ANSI code page, matching the Ansi imports. As in
+            // Get, the key goes into its offset inside the record buffer, browsed on key 0.
+            Array.Copy(Encoding.Default.GetBytes(startingKey), 0, _record, _keyOffset, _keyLength);
+            fixed (byte* p = _record)
             {
                 err = isamBrowse(_handle, p, 0, direction);
             }

@@ -643,12 +643,13 @@ namespace LansaTra.AccpacAPI
         if (rc == 0) 
         {
           AccpacOrg accpacOrg   = new AccpacOrg();
-          // An empty key with GetGE positions the cursor at the first record. The loop stops on
-          // the first non-zero code.
+          // An empty key with GetGE positions the cursor at the first record. A record that
+          // cannot be read as an organisation (code 8) is passed over; the loop stops on any
+          // other non-zero code.
           rc = accpacOrgs.GetGE(string.Empty, ref accpacOrg); 
-          while (rc==0) 
+          while (rc==0 || rc==8) 
           {
-            if (accpacOrg.DriverID == ORG_DRIVERID_SQLS) 
+            if (rc==0 && accpacOrg.DriverID == ORG_DRIVERID_SQLS) 
             {
               // Only get SQL Server organisations.
               dAccpacOrgs.Add(accpacOrg.OrgID, accpacOrg);

@@ -629,7 +629,7 @@ EXPORT int isamClose(int handle)
     return E_SUCCESS;
 }
 
-/* rec holds the starting key (the key length, from its first byte). Ascending starts at the
+/* rec holds a record image with the starting key at the key's offset. Ascending starts at the
    first key at or above it, descending at the last key at or below it. */
 EXPORT int isamBrowse(int handle, const uint8_t *rec, uint16_t keyno, int direction)
 {
@@ -640,10 +640,10 @@ EXPORT int isamBrowse(int handle, const uint8_t *rec, uint16_t keyno, int direct
     if (rec == NULL || keyno != 0 || direction == 0) return E_BAD_DATA;
     f->direction = (direction > 0) ? 1 : -1;
     if (f->direction > 0) {
-        for (i = 0; i < f->count && memcmp(isam_key(f, i), rec, f->keyLen) < 0; i++) {
+        for (i = 0; i < f->count && memcmp(isam_key(f, i), rec + f->keyOffset, f->keyLen) < 0; i++) {
         }
     } else {
-        for (i = f->count - 1; i >= 0 && memcmp(isam_key(f, i), rec, f->keyLen) > 0; i--) {
+        for (i = f->count - 1; i >= 0 && memcmp(isam_key(f, i), rec + f->keyOffset, f->keyLen) > 0; i--) {
         }
     }
     f->pos = i;

@@ -17,6 +17,9 @@ namespace LansaTra.AccpacAPI.Tests
             Dictionary<string, AccpacOrg> orgs = AccpacOrgs.GetOrgs();
             Assert.NotNull(orgs);
             Assert.False(orgs.ContainsKey("PVSLTD"));
+            // ORALTD, of another driver, cannot be read as an organisation: it is passed over and
+            // the organisations after it are still there.
+            Assert.False(orgs.ContainsKey("ORALTD"));
             Assert.Contains("DUPLTD", orgs.Keys);
 
             AccpacOrg system = orgs["SAMSYS"];
