@@ -10,10 +10,10 @@
 set -e
 cd "$(dirname "$0")/.."
 root="$PWD"
-bin="001_CopyCompany/bin/Debug/net48"
+bin="CopyCompany/bin/Debug/net48"
 exe="$bin/CopyCompany.exe"
 
-if [ ! -f "$exe" ] || [ ! -f out/a4wapi.dll ] || [ -n "$(find 001_CopyCompany 002_LansaTraAccpacAPI stubs \
+if [ ! -f "$exe" ] || [ ! -f out/a4wapi.dll ] || [ -n "$(find CopyCompany LansaTra.AccpacAPI stubs \
         -type f -newer "$exe" -not -path '*/bin/*' -not -path '*/obj/*' -print -quit)" ]; then
     tools/build.sh
 fi
