@@ -221,7 +221,7 @@ namespace LansaTra.AccpacAPI
                 DesktopResources rr = new DesktopResources(language);
                 // The revision is a letter offset from 'A', so major 6, minor 9, revision 2 gives
                 // "6.9C".
-                sVersionString = this.VersionMajor.ToString() + "." + this.VersionMinor.ToString() + (char)((int)'A' + this.VersionRevision);
+                sVersionString = this.VersionMajor.ToString() + "." + this.VersionMinor.ToString() + (char)('A' + this.VersionRevision);
                 // Edition names are consecutive resource strings from 3510, so edition 1 reads
                 // 3510 and edition 3 reads 3512.
                 string edition = rr.GetResString((uint)(3510 + this.ProductEdition - 1));
@@ -283,7 +283,7 @@ namespace LansaTra.AccpacAPI
                     // marshalling, or the ByValArray field has no buffer to copy into.
                     AccpacConfig.SITECNFGREC sitecnfgrec = new AccpacConfig.SITECNFGREC
                     {
-                        bOrgID = new string(' ', 6)
+                        bOrgID = new string(' ', SIZEOF_ORGID)
                     };
                     // The size is that of the packed native layout, not of the managed struct, and
                     // tells the native side how much it may fill.

@@ -96,7 +96,7 @@ namespace LansaTra.AccpacAPI
             Array.Copy(Encoding.Default.GetBytes(startingKey), 0, _record, _keyOffset, _keyLength);
             fixed (byte* p = _record)
             {
-                err = isamBrowse(_handle, p, 0, direction);
+                err = isamBrowse(_handle, p, KEYNO_0, direction);
             }
             return err;
         }
@@ -152,7 +152,7 @@ namespace LansaTra.AccpacAPI
             int err;
             fixed (byte* p = _record)
             {
-                err = isamGet(_handle, p, 0, ref length, ref recno, 0);
+                err = isamGet(_handle, p, KEYNO_0, ref length, ref recno, 0);
             }
             if (err == 0)
             {

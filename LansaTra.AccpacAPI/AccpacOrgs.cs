@@ -157,7 +157,7 @@ namespace LansaTra.AccpacAPI
         org = GetOrgData();
         if (org==null) 
         {
-          h = 8;  // fInvalidData
+          h = Ecodes.BAD_DATA;
         }
       }
 
@@ -181,7 +181,7 @@ namespace LansaTra.AccpacAPI
         org = GetOrgData();
         if (org==null) 
         {
-          h = 8;  // fInvalidData
+          h = Ecodes.BAD_DATA;
         }
       }
 
@@ -207,7 +207,7 @@ namespace LansaTra.AccpacAPI
         org = GetOrgData();
         if (org==null) 
         {
-          h = 8;  // fInvalidData
+          h = Ecodes.BAD_DATA;
         }
       }
 
@@ -222,7 +222,7 @@ namespace LansaTra.AccpacAPI
       orgStruct.wSizeOrg = (ushort)Marshal.SizeOf(typeof(OrgStruct));
 
       if (!SetOrgData(org))
-        return 8;   // fInvalidData
+        return Ecodes.BAD_DATA;
 
       return orgInsert(handleOrg, ref orgStruct);
     }
@@ -235,7 +235,7 @@ namespace LansaTra.AccpacAPI
       orgStruct.wSizeOrg = (ushort)Marshal.SizeOf(typeof(OrgStruct));
 
       if (!SetOrgData(org))
-        return 8;   // fInvalidData
+        return Ecodes.BAD_DATA;
 
       return orgUpdate(handleOrg, ref orgStruct);
     }
@@ -265,7 +265,7 @@ namespace LansaTra.AccpacAPI
     #region Helper Methods
     /// <summary>
     /// Returns null when the type code or the database string cannot be mapped. Callers turn that
-    /// into result 8.
+    /// into result BAD_DATA.
     /// </summary>
     private AccpacOrg GetOrgData()
     {
@@ -644,10 +644,10 @@ namespace LansaTra.AccpacAPI
         {
           AccpacOrg accpacOrg   = new AccpacOrg();
           // An empty key with GetGE positions the cursor at the first record. A record that
-          // cannot be read as an organisation (code 8) is passed over; the loop stops on any
+          // cannot be read as an organisation (BAD_DATA) is passed over; the loop stops on any
           // other non-zero code.
           rc = accpacOrgs.GetGE(string.Empty, ref accpacOrg); 
-          while (rc==0 || rc==8) 
+          while (rc==0 || rc==Ecodes.BAD_DATA) 
           {
             if (rc==0 && accpacOrg.DriverID == ORG_DRIVERID_SQLS) 
             {
@@ -656,7 +656,7 @@ namespace LansaTra.AccpacAPI
             }
             rc = accpacOrgs.GetNext(ref accpacOrg);
           }
-          if (rc == 6) 
+          if (rc == Ecodes.EOF) 
           {
             // Indicate OK.
             rc = 0;
