@@ -218,13 +218,13 @@ namespace LansaTra.AccpacAPI
                         break;
                 }
 
-                DesktopResources rr = new DesktopResources(language);
+                DesktopResources resources = new DesktopResources(language);
                 // The revision is a letter offset from 'A', so major 6, minor 9, revision 2 gives
                 // "6.9C".
                 sVersionString = this.VersionMajor.ToString() + "." + this.VersionMinor.ToString() + (char)('A' + this.VersionRevision);
                 // Edition names are consecutive resource strings from 3510, so edition 1 reads
                 // 3510 and edition 3 reads 3512.
-                string edition = rr.GetResString((uint)(3510 + this.ProductEdition - 1));
+                string edition = resources.GetResString((uint)(3510 + this.ProductEdition - 1));
                 if (!String.IsNullOrEmpty(this.ProductUpdate))
                 {
                     return String.Format("({0}) ({1}) ({2} {3}) ({4} {5})",

@@ -119,10 +119,10 @@ namespace LansaTra.AccpacAPI
       if (_IsOpen) 
         throw new Exception("orgs is already open");
 
-      int h =  orgOpen(0, out handleOrg);
-      if (h==0)
+      int rc =  orgOpen(0, out handleOrg);
+      if (rc==0)
         _IsOpen   = true;
-      return h;
+      return rc;
     }
 
     /// <summary>
@@ -141,7 +141,7 @@ namespace LansaTra.AccpacAPI
 
     public int Get(string sOrgID, ref AccpacOrg org)
     {
-      int h;
+      int rc;
 
       if (!_IsOpen) 
         throw new Exception("orgs is not open");
@@ -151,22 +151,22 @@ namespace LansaTra.AccpacAPI
 
       SetOrgID(sOrgID);
 
-      h = orgGet(handleOrg, ref orgStruct);
-      if (h==0) 
+      rc = orgGet(handleOrg, ref orgStruct);
+      if (rc==0) 
       {
         org = GetOrgData();
         if (org==null) 
         {
-          h = Ecodes.BAD_DATA;
+          rc = Ecodes.BAD_DATA;
         }
       }
 
-      return h;
+      return rc;
     }
 
     public int GetGE(string sOrgID, ref AccpacOrg org)
     {
-      int h;
+      int rc;
 
       if (!_IsOpen) 
         throw new Exception("orgs is not open");
@@ -175,17 +175,17 @@ namespace LansaTra.AccpacAPI
 
       SetOrgID(sOrgID);
 
-      h = orgGetGE(handleOrg, ref orgStruct);
-      if (h==0) 
+      rc = orgGetGE(handleOrg, ref orgStruct);
+      if (rc==0) 
       {
         org = GetOrgData();
         if (org==null) 
         {
-          h = Ecodes.BAD_DATA;
+          rc = Ecodes.BAD_DATA;
         }
       }
 
-      return h;
+      return rc;
     }
 
     /// <summary>
@@ -194,24 +194,24 @@ namespace LansaTra.AccpacAPI
     /// </summary>
     public int GetNext(ref AccpacOrg org)
     {
-      int h;
+      int rc;
 
       if (!_IsOpen) 
         throw new Exception("orgs is not open");
 
       orgStruct.wSizeOrg = (ushort)Marshal.SizeOf(typeof(OrgStruct));
 
-      h = orgGetNext(handleOrg, ref orgStruct);
-      if (h==0) 
+      rc = orgGetNext(handleOrg, ref orgStruct);
+      if (rc==0) 
       {
         org = GetOrgData();
         if (org==null) 
         {
-          h = Ecodes.BAD_DATA;
+          rc = Ecodes.BAD_DATA;
         }
       }
 
-      return h;
+      return rc;
     }
 
     public int Insert(AccpacOrg org)
