@@ -203,9 +203,8 @@ namespace CopyCompany
             while (iter < handle.Fields.Count)
             {
                 var field = handle.Fields.get_FieldByIndex(iter);
-                // A field is kept only when attribute bit 2 is set and bit 16 is clear. For
-                // example, Attributes 2 is kept, while 18 and 16 are skipped.
-                if (((int)field.Attributes & 2) != 0 && ((int)field.Attributes & 16) == 0) fields.Add(field.Name, field);
+                // A field is kept only when it is enabled and not calculated.
+                if ((field.Attributes & tagFieldAttributeEnum.FLD_ENABLED) != 0 && (field.Attributes & tagFieldAttributeEnum.FLD_CALCULATE) == 0) fields.Add(field.Name, field);
                 iter = iter + 1;
             }
 

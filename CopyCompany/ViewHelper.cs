@@ -1068,7 +1068,7 @@ namespace CopyCompany
 
                     while (view.xHandle.Fetch() && !copySession.Canceled())
                     {
-                        dynamic oEarning = view.xHandle.Fields["EARNDED"].Value.ToString();
+                        string oEarning = view.xHandle.Fields["EARNDED"].Value.ToString();
 
                         // first check if this has been added previously - this happens when there are multiple
                         //   payroll deductions set up.  These previously set up items need to be added later
@@ -1098,7 +1098,7 @@ namespace CopyCompany
                                         // dAdded so it is copied again once all passes finish.
                                         while (Continue && viewSource.xHandle.Fetch())
                                         {
-                                            dynamic oOwnerID = viewSource.xHandle.Fields["OWNERID"].Value.ToString();
+                                            string oOwnerID = viewSource.xHandle.Fields["OWNERID"].Value.ToString();
 
                                             if (!oEarning.Equals(oOwnerID))
                                             {
@@ -1790,7 +1790,7 @@ namespace CopyCompany
                             case "GL0005":  //Account Groups - Only copies if Retained Earnings account code has a value
                                                 if (field.Name.Equals("REACCT", StringComparison.InvariantCultureIgnoreCase))
                                                 {
-                                                    dynamic category = view.xHandle.Fields[field.Name].Value.ToString();
+                                                    string category = view.xHandle.Fields[field.Name].Value.ToString();
                                                     if (string.IsNullOrWhiteSpace(category))
                                                         break;
                                                     action = ValidRetainedEarningsAccount(copySession, category);
@@ -1800,7 +1800,7 @@ namespace CopyCompany
                                                 // also counts as valid.
                                                 if(field.Name.Equals("ABRKDFLT", StringComparison.InvariantCultureIgnoreCase))
                                                 {
-                                                    dynamic category = view.xHandle.Fields[field.Name].Value.ToString();
+                                                    string category = view.xHandle.Fields[field.Name].Value.ToString();
                                                     if (string.IsNullOrWhiteSpace(category))
                                                     {
                                                         action = true;
@@ -2143,8 +2143,8 @@ namespace CopyCompany
                     {
                         case tagFieldTypeEnum.FLD_INT:
                         case tagFieldTypeEnum.FLD_BOOL:
-                            a = Convert.ToInt16(Convert.ToInt16(oFieldValue));
-                            b = Convert.ToInt16(Convert.ToInt16(viewCopyField.PresentationStrings[i]));
+                            a = Convert.ToInt16(oFieldValue);
+                            b = Convert.ToInt16(viewCopyField.PresentationStrings[i]);
                             FoundValue = (a == b);
                             break;
                         case tagFieldTypeEnum.FLD_LONG:
