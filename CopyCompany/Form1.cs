@@ -463,7 +463,6 @@ namespace CopyCompany
                     {
                         if (ViewHelper.HasTransactions(copyingView, this._copySession))
                         {
-                            ApplicationSelector selector = this._applicationList.Get(copyingApp.Selector);
                             DialogResult result = MessageBox.Show(string.Format(Properties.Resources.MSG_TRANSACTIONS_EXIST, this.cboOrgFrom.Text, this.cboOrgTo.Text), Properties.Resources.MSG_TITLE_WARNING, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
                             return (result != DialogResult.Yes);
                         }
@@ -1045,8 +1044,7 @@ namespace CopyCompany
 
         private bool CommonServicesActive()
         {
-            AccpacApplication cs = GetApp(this._copySession.DBLinkTo, "CS");
-            return cs != null;
+            return GetApp(this._copySession.DBLinkTo, "CS") != null;
         }
 
         private bool CommonServicesSupported()

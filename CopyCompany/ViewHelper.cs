@@ -82,22 +82,14 @@ namespace CopyCompany
         
         public static string ApplicationXMLFileName(IAccpacApplication appl)
         {
-            string xmlFile;
-
             // The descriptor file name is program ID plus version, read from the Descriptors
             // folder under the start-up path.
-            xmlFile = Path.Combine(Application.StartupPath, "Descriptors\\" + appl.PgmID + appl.PgmVer + ".xml");
-
-            return xmlFile;
+            return Path.Combine(Application.StartupPath, "Descriptors\\" + appl.PgmID + appl.PgmVer + ".xml");
         }
 
         public static bool ApplicationXMLExists(IAccpacApplication appl)
         {
-            string xmlFile;
-
-            xmlFile = ApplicationXMLFileName(appl);
-
-            return (File.Exists(xmlFile));
+            return File.Exists(ApplicationXMLFileName(appl));
         }
 
         public static CopyApplication LoadApplication(AccpacApplication appl)
@@ -417,7 +409,6 @@ namespace CopyCompany
                             return false;
                         }
 
-                        List<CopyField> detailFs = detail.Fields;
                         string detailFilter = string.Empty;
                         // With filterItems set, component lines that point to another BOM number
                         // are left out. This keeps this pass from referencing a BOM not yet in the
@@ -427,7 +418,7 @@ namespace CopyCompany
                             detailFilter = "COMPBOMNO=\"\"";
                         }
 
-                        if (!CopyDetails(appl, copySession, view, detail, detailFs, detailFilter)) return false;
+                        if (!CopyDetails(appl, copySession, view, detail, detail.Fields, detailFilter)) return false;
 
                         if (detail.Name.Equals("ICBOMD", StringComparison.CurrentCultureIgnoreCase))
                         {
