@@ -500,13 +500,13 @@ namespace CopyCompany
             {
                 Dictionary<string, bool> dRepayed = new Dictionary<string, bool>();
 
-                bool FoundOne = false;
+                bool done = false;
                 // Same repeat-until-stable pattern as CopyDTLM: a repayment is inserted only when
                 // the target lacks the earning being repaid and the source has it, and a pass that
                 // inserts anything triggers another pass.
-                while (!FoundOne && !copySession.Canceled())
+                while (!done && !copySession.Canceled())
                 {
-                    FoundOne = true;
+                    done = true;
                     foreach (KeyValuePair<string, string> pair in dRepay)
                     {
                         Object oRepayID = pair.Key;
@@ -547,7 +547,7 @@ namespace CopyCompany
                                     // Keys already added are skipped on later passes; without this
                                     // the same repayment would be inserted again on every pass.
                                     dRepayed.Add(oRepayID.ToString(), true);
-                                    FoundOne = false;
+                                    done = false;
                                 }
                             }
                         }
@@ -1038,7 +1038,7 @@ namespace CopyCompany
             {
                 view.Open(copySession.DBLinkFrom, copySession.DBLinkTo);
 
-                bool FoundOne = false;
+                bool done = false;
 
                 view.xHandle.RecordClear();
                 view.xHandle.Browse(view.Filter, true);
@@ -1048,11 +1048,11 @@ namespace CopyCompany
 
                 // Repeats full passes over the source until a pass copies nothing new: a deduction
                 // whose LINKEARN or REPAYID names another earning can only be copied once that
-                // earning exists in the target, so each pass may unblock more records. FoundOne
-                // starts false to force the first pass.
-                while (!FoundOne && !copySession.Canceled())
+                // earning exists in the target, so each pass may unblock more records. The done
+                // flag starts false to force the first pass.
+                while (!done && !copySession.Canceled())
                 {
-                    FoundOne = true;
+                    done = true;
                     view.xHandle.RecordClear();
                     view.xHandle.Browse(string.Empty, true);
 
@@ -1115,7 +1115,7 @@ namespace CopyCompany
                                             // added twice, and the ContainsKey check above
                                             // prevents that.
                                             dMultiple.Add(oEarning, true);
-                                            FoundOne = false;
+                                            done = false;
                                         }
                                         else
                                         {
@@ -1781,23 +1781,23 @@ namespace CopyCompany
                             case "GL0005":  //Account Groups - Only copies if Retained Earnings account code has a value
                                                 if (field.Name.Equals("REACCT", StringComparison.InvariantCultureIgnoreCase))
                                                 {
-                                                    string category = view.xHandle.Fields[field.Name].Value.ToString();
-                                                    if (string.IsNullOrWhiteSpace(category))
+                                                    string account = view.xHandle.Fields[field.Name].Value.ToString();
+                                                    if (string.IsNullOrWhiteSpace(account))
                                                         break;
-                                                    action = ValidRetainedEarningsAccount(copySession, category);
+                                                    action = ValidRetainedEarningsAccount(copySession, account);
                                                 }
                                                 // ABRKDFLT copies when empty, or when the structure
                                                 // code exists in the target; a lookup that throws
                                                 // also counts as valid.
                                                 if(field.Name.Equals("ABRKDFLT", StringComparison.InvariantCultureIgnoreCase))
                                                 {
-                                                    string category = view.xHandle.Fields[field.Name].Value.ToString();
-                                                    if (string.IsNullOrWhiteSpace(category))
+                                                    string structureCode = view.xHandle.Fields[field.Name].Value.ToString();
+                                                    if (string.IsNullOrWhiteSpace(structureCode))
                                                     {
                                                         action = true;
                                                         break;
                                                     }
-                                                    action = ValidStructureCode(copySession, category);
+                                                    action = ValidStructureCode(copySession, structureCode);
                                                 }
                                                 break;
                             default:
