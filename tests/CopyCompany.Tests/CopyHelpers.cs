@@ -82,7 +82,7 @@ namespace CopyCompany.Tests
         internal static Form1 Open(string from, string to, string password = "ADMIN")
         {
             var form = new Form1();
-            // The licence check and sign-on dialog (job 1 to 3) stay out: their results are set below.
+            // The licence check and sign-on dialog stay out: their results are set below.
             form.Shown -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), form, typeof(Form1).GetMethod("Form1_Shown", Private));
             form.Show();
             Set(form, "_licenseData", new License.LicenseData());

@@ -6,7 +6,7 @@ using static CopyCompany.Tests.Wizard;
 namespace CopyCompany.Tests
 {
     /// <summary>
-    /// Job 3: the sign-on dialog, driven through its own controls and button handlers.
+    /// The sign-on dialog, driven through its own controls and button handlers.
     /// </summary>
     public class SignonTests
     {

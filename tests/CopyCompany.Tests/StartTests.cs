@@ -9,7 +9,7 @@ using static CopyCompany.Tests.Wizard;
 namespace CopyCompany.Tests
 {
     /// <summary>
-    /// Jobs 1, 2 and 10: licence rules, the licence file, Check for Updates and the window state.
+    /// Licence rules, the licence file, Check for Updates and the window state.
     /// No valid activation code is made: the rules are reached through invalid codes.
     /// </summary>
     public class StartTests

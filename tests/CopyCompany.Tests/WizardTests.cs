@@ -9,10 +9,10 @@ using static CopyCompany.Tests.Wizard;
 namespace CopyCompany.Tests
 {
     /// <summary>
-    /// Jobs 4 to 8 through the wizard's own steps, as its buttons run them, on the stand-in host:
-    /// the company list, Next, the application tree, Finish and Cancel.
+    /// The wizard's own steps, as its buttons run them, on the stand-in host: the company list,
+    /// Next, the application tree, Finish and Cancel.
     /// </summary>
-    public class CopyJobTests : IDisposable
+    public class WizardTests : IDisposable
     {
         /// <summary>
         /// Leaves the target company as shipped for the tests that follow.
