@@ -81,7 +81,7 @@ namespace CopyCompany
             {
                 viewField = view.Handle.Fields[view.InactiveField.Name];
 
-                // InactiveField.Value tells which raw value means inactive (see InactiveRecord), so
+                // InactiveField.Value tells which raw value means inactive (see IsInactiveRecord), so
                 // the active value is its opposite.
                 bool bInactiveWhenSet = Convert.ToBoolean(view.InactiveField.Value);
                 Object oActive;

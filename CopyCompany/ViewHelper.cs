@@ -237,7 +237,7 @@ namespace CopyCompany
             }
         }
 
-        public static bool InactiveRecord(CopyApplication appl, CopyView view)
+        public static bool IsInactiveRecord(CopyApplication appl, CopyView view)
         {
             // InactiveField.Value says which raw value means inactive: true means a non-zero/true
             // field is inactive, false means a zero/false field is inactive. A value that cannot
@@ -309,7 +309,7 @@ namespace CopyCompany
                 // Active records need nothing. Inactive ones are recorded on the application; if
                 // the record is already in the target it is reset now, so the field copy can write
                 // to it.
-                if (!InactiveRecord(appl, view)) return true;
+                if (!IsInactiveRecord(appl, view)) return true;
 
                 appl.AddInactiveRecord(view);
 
